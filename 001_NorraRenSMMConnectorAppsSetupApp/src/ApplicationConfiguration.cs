@@ -7,6 +7,8 @@ internal static class ApplicationConfiguration
         Application.EnableVisualStyles();
         
         Application.SetCompatibleTextRenderingDefault(false);
+#if NET
         Application.SetHighDpiMode(HighDpiMode.SystemAware);
+#endif
     }
 }

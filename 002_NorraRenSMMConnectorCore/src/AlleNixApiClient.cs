@@ -19,6 +19,7 @@ public class AlleNixApiClient
     private RestClient restClient;
     private RestClient downloaderClient;
 
+#if NET
     /// <summary>
     /// This reads both URLs from the first ConnectorParameters row. With no row, source is null and
     /// construction throws.
@@ -42,6 +43,7 @@ public class AlleNixApiClient
         };
         downloaderClient = new RestClient(downloadOptions);
     }
+#endif
 
     /// <summary>
     /// This builds the client without the database. API calls throw only on deserialization errors,

@@ -11,5 +11,7 @@ namespace NorraRen.SMM.Connector.Model
 
         //GMSNET
         public string? RefReceiptNumber { get; set; }
+
+        public string? ErrorMessage { get; set; }
     }
 }

@@ -3,7 +3,7 @@ using System.ComponentModel;
 namespace NorraRen.SMM.Connector.Model
 {
     /// <summary>
-    /// Description attributes give the Turkish display text; members have implicit values 0 to 5,
+    /// Description attributes give the Turkish display text; members have implicit values 0 to 13,
     /// so new ones must be appended at the end.
     /// </summary>
     public enum DocumentStatusType
@@ -25,6 +25,30 @@ namespace NorraRen.SMM.Connector.Model
 
         [Description("Aktarılıyor")]
         Transfering,
+
+        [Description("Onaylandı")]
+        Accepted,
+
+        [Description("Aktarıma Alındı")]
+        Extracted,
+
+        [Description("Aktarım Başarılı")]
+        TransferSucceed,
+
+        [Description("Aktarım Başarısız")]
+        TransfereFailed,
+
+        [Description("Aktarıldı")]
+        IsTransfered,
+
+        [Description("Aktarılamadı")]
+        IsTransferingFailed,
+
+        [Description("Silindi")]
+        Deleted,
+
+        [Description("Aktarılmadı")]
+        NotTransferred,
     }
 
     public enum ConnectorLogLevel

@@ -1,5 +1,4 @@
 using NorraRen.SMM.Connector.Core.AppDb;
-using NorraRen.SMM.Connector.Core.Interface;
 using NorraRen.SMM.Connector.Model;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json;

@@ -17,7 +17,10 @@ public static class ZipHelper
         var tmpFile = "tmp.zip";
         var tmpFilePath = Path.Combine(tmpFolder, tmpFile);
         File.WriteAllBytes(tmpFilePath, zipData);
-        ZipFile.ExtractToDirectory(tmpFilePath, filePath, true);
+        using (var archive = ZipFile.OpenRead(tmpFilePath))
+        {
+            archive.ExtractToDirectory(filePath, true);
+        }
         Directory.Delete(tmpFolder, true);
     }
 }
