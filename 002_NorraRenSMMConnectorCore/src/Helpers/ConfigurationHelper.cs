@@ -13,6 +13,8 @@ public class ConfigurationHelper
     /// </summary>
     public static ConnectorParameters GetConnectorParameters()
     {
+        // SQLite creates the file but not its folder, so a fresh machine gets the Data folder here.
+        Directory.CreateDirectory(ApplicationDirectories.GetDataFolder());
         var _db = DbContextFactory.Create();
         _db.Database.Migrate();
         var connectorParameters = _db.ConnectorParameters.FirstOrDefault();
