@@ -48,8 +48,8 @@ public class ApplicationInstallManager
             
             this.UpdateProgress("Gerekli dosyalar indiriliyor");
             Program.Logger.Information("Gerekli dosyalar indiriliyor");
-            var baseUrl = "https://api.connector.example/";
-            var downloadUrl = "https://download.connector.example/";
+            var baseUrl = System.Configuration.ConfigurationManager.AppSettings["ApiUrl"] ?? "https://api.connector.example/";
+            var downloadUrl = System.Configuration.ConfigurationManager.AppSettings["DownloadApiUrl"] ?? "https://download.connector.example/";
             var client = new AlleNixApiClient(baseUrl, downloadUrl);
             ZipHelper.ExtractZipToDirectory(client.DownloadConnector(), ApplicationDirectories.GetConnectorFolder());
             ZipHelper.ExtractZipToDirectory(client.DownloadUpdater(), ApplicationDirectories.GetUpdaterFolder());
@@ -62,7 +62,7 @@ public class ApplicationInstallManager
             Program.Logger.Information("Uygulama başlatılıyor");
             System.Diagnostics.Process p = new();
             p.StartInfo.UseShellExecute = true;
-            p.StartInfo.FileName = "NorraRen.SMM.Connector.Apps.ClientApp.exe";
+            p.StartInfo.FileName = ApplicationDirectories.GetConnectorPath();
             p.StartInfo.WorkingDirectory = ApplicationDirectories.GetConnectorFolder();
             p.StartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Normal;
             p.Start();
