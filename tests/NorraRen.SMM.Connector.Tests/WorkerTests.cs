@@ -100,7 +100,7 @@ public class WorkerTests
         run.Queue(AppConnectorActions.AccountingTransferDocuments, WorkerRun.Company(1, "DEMO2026"));
 
         var documents = run.Server.State.AccountingDocuments;
-        await WorkerRun.WaitUntil(() => documents.Count(o => o.HandedOut) == 6 && LocalCount(db => db.ConnectorAppDocument) == 0);
+        await WorkerRun.WaitUntil(() => documents.Count(o => o.HandedOut && o.DocumentStatus != DocumentStatusType.Extracted) == 6 && LocalCount(db => db.ConnectorAppDocument) == 0);
         Assert.Equal(DocumentStatusType.TransferSucceed, documents.Single(o => o.Id == 101).DocumentStatus);
         var failed = documents.Single(o => o.Id == 102);
         Assert.Equal((DocumentStatusType.TransfereFailed, "Hesap planında bulunamadı: 120.99.999"), (failed.DocumentStatus, failed.ErrorMessage));
