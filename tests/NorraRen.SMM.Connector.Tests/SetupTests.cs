@@ -28,6 +28,7 @@ public class SetupTests
         CopyFolder(Path.Combine(Root, "001_NorraRenSMMConnectorAppsSetupApp/bin/Debug/net48"), folder);
         var config = Path.Combine(folder, "NorraRen.SMM.Connector.Apps.SetupApp.exe.config");
         File.WriteAllText(config, File.ReadAllText(config).Replace("https://api.connector.example/", url).Replace("https://download.connector.example/", url));
+        Directory.CreateDirectory(Path.GetDirectoryName(SetupLog)!);
         File.Delete(SetupLog);
 
         var start = new ProcessStartInfo("xvfb-run", ["-a", "-s", "-screen 0 800x600x24", "bash", "-c",
@@ -50,6 +51,7 @@ public class SetupTests
         CopyFolder(Path.Combine(Root, "stubs/UpdaterApp/bin/Debug/net48"), Path.Combine(server.Packages, "updater"));
         foreach (var folder in new[] { "/İşteÇözüm/Connector", "/İşteÇözüm/Updater" })
             if (Directory.Exists(folder)) Directory.Delete(folder, true);
+        Directory.CreateDirectory("/İşteÇözüm/Log");
         File.Delete("/İşteÇözüm/Log/ClientApp.txt");
         var tasks = Directory.CreateTempSubdirectory("tasks").FullName;
 
