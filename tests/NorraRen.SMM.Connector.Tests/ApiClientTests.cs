@@ -130,6 +130,7 @@ public class ApiClientTests
         var target = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".msi");
         client.DownloadMigrationMsi(target);
         Assert.Equal(info.MsiSha256, Convert.ToHexString(SHA256.HashData(File.ReadAllBytes(target))).ToLowerInvariant());
+        File.Delete(target);
     }
 
     [Fact]
