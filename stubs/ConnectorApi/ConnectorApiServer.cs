@@ -119,6 +119,20 @@ public static class ConnectorApiServer
             }
             return Ok("ok");
         }
+        ConnectorApiResult<string> SetStatuses<T>(List<T> documents, Func<T, int> idOf, List<AccountingUpdateDocumentStatusModel> updates, Action<T, AccountingUpdateDocumentStatusModel> set)
+        {
+            lock (state)
+            {
+                foreach (var update in updates)
+                {
+                    var document = documents.FirstOrDefault(o => idOf(o) == update.Id);
+                    if (document == null)
+                        return Fail<string>($"Belge bulunamadı: {update.Id}");
+                    set(document, update);
+                }
+            }
+            return Ok("ok");
+        }
         IResult Zip(string folder)
         {
             var source = Path.Combine(packages, folder);
@@ -267,33 +281,11 @@ public static class ConnectorApiServer
             }
         });
         app.MapPost("/accountingCompanyDocumentStatus", (List<AccountingUpdateDocumentStatusModel> updates) =>
-        {
-            lock (state)
-            {
-                foreach (var update in updates)
-                {
-                    var document = state.AccountingDocuments.FirstOrDefault(o => o.Id == update.Id);
-                    if (document == null)
-                        return Fail<string>($"Belge bulunamadı: {update.Id}");
-                    (document.DocumentStatus, document.RefReceiptId, document.RefReceiptNumber, document.ErrorMessage) = (update.DocumentStatus, update.RefReceiptId, update.RefReceiptNumber, update.ErrorMessage);
-                }
-            }
-            return Ok("ok");
-        });
+            SetStatuses(state.AccountingDocuments, o => o.Id, updates, (document, update) =>
+                (document.DocumentStatus, document.RefReceiptId, document.RefReceiptNumber, document.ErrorMessage) = (update.DocumentStatus, update.RefReceiptId, update.RefReceiptNumber, update.ErrorMessage)));
         app.MapPost("/operatingLedgerDocumentStatus", (List<AccountingUpdateDocumentStatusModel> updates) =>
-        {
-            lock (state)
-            {
-                foreach (var update in updates)
-                {
-                    var document = state.OperatingLedgerDocuments.FirstOrDefault(o => o.Id == update.Id);
-                    if (document == null)
-                        return Fail<string>($"Belge bulunamadı: {update.Id}");
-                    (document.DocumentStatus, document.RefReceiptId, document.RefReceiptNumber) = (update.DocumentStatus, update.RefReceiptId, update.RefReceiptNumber);
-                }
-            }
-            return Ok("ok");
-        });
+            SetStatuses(state.OperatingLedgerDocuments, o => o.Id, updates, (document, update) =>
+                (document.DocumentStatus, document.RefReceiptId, document.RefReceiptNumber) = (update.DocumentStatus, update.RefReceiptId, update.RefReceiptNumber)));
         app.MapGet("/accountingCompanyAccount", (int UserAccountingCompanyId) =>
         {
             lock (state) return Ok(state.AccountsToCreate.Where(o => o.UserAccountingCompanyId == UserAccountingCompanyId).Cast<CompanyCreateAccountModel>().ToList());

@@ -62,9 +62,8 @@ public class TaskDefinition
     public TaskSettings Settings { get; } = new();
 }
 
-public class Task(string name, TaskDefinition definition)
+public class Task(TaskDefinition definition)
 {
-    public string Name { get; } = name;
     public TaskDefinition Definition { get; } = definition;
 }
 
@@ -86,7 +85,7 @@ public class TaskFolder
         ]);
         definition.Principal.UserId = userId;
         definition.Principal.LogonType = logonType;
-        return new Task(path, definition);
+        return new Task(definition);
     }
 }
 
@@ -115,6 +114,6 @@ public class TaskService
         definition.Principal.RunLevel = (TaskRunLevel)Enum.Parse(typeof(TaskRunLevel), principal[2]);
         foreach (var path in values["action"].Split([','], StringSplitOptions.RemoveEmptyEntries))
             definition.Actions.Add(new ExecAction(path, null, null));
-        return new Task(taskPath, definition);
+        return new Task(definition);
     }
 }

@@ -1,6 +1,5 @@
 using System.IO.Compression;
 using System.Security.Cryptography;
-using System.Text;
 using NorraRen.SMM.Connector.Core;
 using NorraRen.SMM.Connector.Core.Helpers;
 using NorraRen.SMM.Connector.Model;
