@@ -71,9 +71,12 @@ public class SetupTests
     public void Basla_WithTheServerDown_ShowsTheFailure_AndEnablesTheButtonAgain()
     {
         var tasks = Directory.CreateTempSubdirectory("tasks").FullName;
-        const string waitForFailures = "for i in $(seq 150); do [ $(grep -c 'Kurulum tamamlanamadı' " + SetupLog + ") -ge $1 ] && return; sleep 0.2; done";
+        // Run $1: presses "Başla" every 2 s until it has started (a press while the button is still disabled does
+        // nothing), then waits for it to fail; 30 s for each.
+        const string run = "for i in $(seq 150); do [ $((i % 10)) = 1 ] && click; sleep 0.2; [ $(grep -c 'Kurulum başlıyor' " + SetupLog + ") -ge $1 ] && break; done; "
+            + "for i in $(seq 150); do [ $(grep -c 'Kurulum tamamlanamadı' " + SetupLog + ") -ge $1 ] && return; sleep 0.2; done";
 
-        RunSetup("http://127.0.0.1:9/", tasks, $"failed() {{ {waitForFailures}; }}; click; failed 1; click; failed 2; xdotool search --name 'Connector' > /dev/null && kill %1");
+        RunSetup("http://127.0.0.1:9/", tasks, $"run() {{ {run}; }}; run 1; run 2; xdotool search --name 'Connector' > /dev/null && kill %1");
 
         var log = File.ReadAllText(SetupLog);
         Assert.Equal(2, log.Split("Kurulum başlıyor").Length - 1);
