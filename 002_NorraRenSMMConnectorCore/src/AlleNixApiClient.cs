@@ -72,7 +72,7 @@ public class AlleNixApiClient
     /// </summary>
     public void SetAccessToken(string accessToken)
     {
-        restClient.AddDefaultHeader("Authorization", $"Bearer {accessToken}");
+        restClient.DefaultParameters.ReplaceParameter(new HeaderParameter("Authorization", $"Bearer {accessToken}"));
     }
 
     /// <summary>

@@ -41,6 +41,10 @@ public class ApiClientTests
         var refused = stranger.GetUserInfo();
         Assert.True(refused.IsUnauthorized);
         Assert.False(refused.IsSuccess);
+
+        // A second token on the same client replaces the first.
+        stranger.SetAccessToken(token.Data!);
+        Assert.Equal("demo", stranger.ValidateAccessToken().Data);
     }
 
     [Fact]

@@ -19,17 +19,24 @@ public class HelperTests
             Line("600", 0, 50), Line("600", 0, 20),
             Line("320", 10, 10),
             Line("191", -40, 0),
+            Line("102", -50, 0), Line("102", 0, 30),
+            Line("153", 20, 0), Line("153", 0, -10),
         };
 
         var result = DocumentHelper.GroupLines(lines, false);
 
-        Assert.Equal(3, result.Count);
+        Assert.Equal(5, result.Count);
         var l120 = result.Single(o => o.AccountingPlanId == "120");
         Assert.Equal((70m, 0m, 2m), (l120.A, l120.B, l120.Quantity));
         var l600 = result.Single(o => o.AccountingPlanId == "600");
         Assert.Equal((0m, 70m), (l600.A, l600.B));
         var l191 = result.Single(o => o.AccountingPlanId == "191");
         Assert.Equal((0m, 40m), (l191.A, l191.B));
+        // A negative side is added to what the other side already holds.
+        var l102 = result.Single(o => o.AccountingPlanId == "102");
+        Assert.Equal((0m, 80m), (l102.A, l102.B));
+        var l153 = result.Single(o => o.AccountingPlanId == "153");
+        Assert.Equal((30m, 0m), (l153.A, l153.B));
     }
 
     [Fact]

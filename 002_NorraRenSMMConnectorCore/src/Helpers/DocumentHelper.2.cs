@@ -58,12 +58,12 @@ namespace NorraRen.SMM.Connector.Core.Helpers;
                 // A = 0, B = 50.
                 if (line.A < 0)
                 {
-                    line.B = line.A * -1;
+                    line.B += line.A * -1;
                     line.A = 0;
                 }
                 if (line.B < 0)
                 {
-                    line.A = line.B * -1;
+                    line.A += line.B * -1;
                     line.B = 0;
                 }
                 // Both sides positive are netted: A = 100, B = 30 becomes A = 70, B = 0; equal

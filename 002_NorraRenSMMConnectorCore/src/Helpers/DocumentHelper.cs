@@ -72,12 +72,12 @@ public static class DocumentHelper
         {
             if (line.A < 0)
             {
-                line.B = line.A * -1;
+                line.B += line.A * -1;
                 line.A = 0;
             }
             if (line.B < 0)
             {
-                line.A = line.B * -1;
+                line.A += line.B * -1;
                 line.B = 0;
             }
             if (line.A > 0 && line.B > 0)

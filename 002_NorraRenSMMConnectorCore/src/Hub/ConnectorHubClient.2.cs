@@ -29,9 +29,9 @@ namespace NorraRen.SMM.Connector.Core.Hub;
     {
         _logger = logger;
         _dbContextFactory = dbContextFactory;
-        // This context is captured by the "Run" handler and lives as long as the service, so every
-        // queued action is added through the same context instance.
-        var _dbContext = dbContextFactory.CreateDbContext();
+        // This context only reads the parameters; each "Run" message adds its action through a
+        // context of its own, so one failed save does not stay tracked for the next.
+        using var _dbContext = dbContextFactory.CreateDbContext();
         var ConnectorParameters = _dbContext.ConnectorParameters.FirstOrDefault();
         var currentWorker = workerProvider.GetCurrentWorker();
         // The URL is built by plain concatenation, so ApiUrl must end with a slash for
@@ -93,7 +93,8 @@ namespace NorraRen.SMM.Connector.Core.Hub;
             var setActionResult = alleNixApiClient.SetActionReceived(id);
             if (setActionResult.IsSuccess==true && setActionResult.Data=="ok")
             {
-                _dbContext.ConnectorAppAction.Add(new()
+                using var db = _dbContextFactory.CreateDbContext();
+                db.ConnectorAppAction.Add(new()
                 {
                     ConnectorWorkerId = currentWorker.Id,
                     Action = o1,
@@ -101,7 +102,7 @@ namespace NorraRen.SMM.Connector.Core.Hub;
                     PlannedRunTime = DateTime.Now,
                     RunCount = 0,
                 });
-                _dbContext.SaveChanges();
+                db.SaveChanges();
             }
         });
     }

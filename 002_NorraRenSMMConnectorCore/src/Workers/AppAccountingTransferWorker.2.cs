@@ -135,9 +135,8 @@ namespace NorraRen.SMM.Connector.Core.Workers
                 o.DocumentStatus == DocumentStatusType.Error).ToList();
             if (errorDocuments.Count > 0)
             {
-                // Error documents are reported with the enum's default status rather than their
-                // stored Error value.
-                var saved = client.UpdateAccountingDocumentStatus(errorDocuments.Select(o => new AccountingUpdateDocumentStatusModel { DocumentStatus = default(DocumentStatusType), Id = o.NorraRenId, RefReceiptNumber = o.FisNo ?? "", RefReceiptId = o.RefNo ?? 0 }).ToList()).IsSuccess;
+                // Error documents are reported with their stored Error status.
+                var saved = client.UpdateAccountingDocumentStatus(errorDocuments.Select(o => new AccountingUpdateDocumentStatusModel { DocumentStatus = o.DocumentStatus, Id = o.NorraRenId, RefReceiptNumber = o.FisNo ?? "", RefReceiptId = o.RefNo ?? 0 }).ToList()).IsSuccess;
                 // As with the successful ones, failed documents stay locally until the error
                 // report is accepted.
                 if (saved)

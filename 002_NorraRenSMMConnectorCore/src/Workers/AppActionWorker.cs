@@ -395,6 +395,13 @@ namespace NorraRen.SMM.Connector.Core.Workers
                 }
                 catch (Exception ex)
                 {
+                    // A failed save leaves its rows pending in the context, and every save below would
+                    // fail with them, so they are dropped and only the action is tracked again.
+                    if (ex is DbUpdateException)
+                    {
+                        dbContext.ChangeTracker.Clear();
+                        dbContext.ConnectorAppAction.Attach(action);
+                    }
                     // Failure path: the action stays queued with one more recorded run. Each retry
                     // is pushed back by RunCount × 10 seconds, capped at 300. For example, the
                     // first failure waits 10 s, the third waits 30 s, and the cap only applies
