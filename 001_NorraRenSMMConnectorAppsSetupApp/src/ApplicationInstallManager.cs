@@ -60,7 +60,7 @@ public class ApplicationInstallManager
             
             this.UpdateProgress("Uygulama başlatılıyor");
             Program.Logger.Information("Uygulama başlatılıyor");
-            System.Diagnostics.Process p = new();
+            using System.Diagnostics.Process p = new();
             p.StartInfo.UseShellExecute = true;
             p.StartInfo.FileName = ApplicationDirectories.GetConnectorPath();
             p.StartInfo.WorkingDirectory = ApplicationDirectories.GetConnectorFolder();

@@ -10,7 +10,7 @@ public static class TaskSchedulerHelper
     public static void RegisterApplicationOnStartup()
     {
         var taskName = "İşteÇözüm Connector Startup";
-        var ts = new TaskService();
+        using var ts = new TaskService();
         var task = ts.GetTask(taskName);
         if (task == null)
         {

@@ -89,7 +89,7 @@ public class TaskFolder
     }
 }
 
-public class TaskService
+public class TaskService : IDisposable
 {
     public TaskFolder RootFolder { get; } = new();
 
@@ -115,5 +115,9 @@ public class TaskService
         foreach (var path in values["action"].Split([','], StringSplitOptions.RemoveEmptyEntries))
             definition.Actions.Add(new ExecAction(path, null, null));
         return new Task(definition);
+    }
+
+    public void Dispose()
+    {
     }
 }
