@@ -30,7 +30,7 @@ namespace NorraRen.SMM.Connector.Core
         /// </summary>
         public AlleNixApiClient(bool throwError = true)
         {
-            var ctx = DbContextFactory.Create();
+            using var ctx = DbContextFactory.Create();
             var param = ctx.ConnectorParameters.FirstOrDefault();
             // MaxTimeout is in milliseconds: 3600000 ms is one hour, allowing very long uploads
             // and downloads.

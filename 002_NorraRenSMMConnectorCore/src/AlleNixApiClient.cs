@@ -26,7 +26,8 @@ public class AlleNixApiClient
     /// </summary>
     public AlleNixApiClient(bool throwError = true)
     {
-        var source = DbContextFactory.Create().ConnectorParameters.FirstOrDefault();
+        using var dbContext = DbContextFactory.Create();
+        var source = dbContext.ConnectorParameters.FirstOrDefault();
         // With throwError false, failing status codes reach GetResult instead of throwing. The
         // one-hour timeout applies to every call, not only downloads.
         var clientOptions = new RestClientOptions(source.ApiUrl)

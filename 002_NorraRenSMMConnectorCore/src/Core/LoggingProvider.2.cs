@@ -20,6 +20,7 @@ public static class LoggingProvider
                    rollingInterval: RollingInterval.Infinite,
                    retainedFileCountLimit: 31,
                    fileSizeLimitBytes: 104857600L,
+                   rollOnFileSizeLimit: true,
                    outputTemplate: "{Timestamp:yyyy-MM-dd HH:mm:ss.fff zzz} [{Level:u3}] {Message:lj}{NewLine}{Exception}")
                .CreateLogger();
 

@@ -1,4 +1,6 @@
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -41,8 +43,9 @@ public abstract class WorkerBase : BackgroundService
                 await DoWork(stoppingToken);
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Services.GetRequiredService<ILoggerFactory>().CreateLogger(OperationName).LogError(ex, OperationDescription + " failed");
             }
             finally
             {

@@ -1,4 +1,6 @@
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -33,13 +35,14 @@ public abstract class WorkerBase : BackgroundService
             // pass longer than the period is followed at once by the next.
             DateTime operationShouldEndDateTime = operationStartedDateTime.AddMilliseconds(ServicePeriod.TotalMilliseconds);
 
-            // An exception from DoWork ends only the current pass, and the loop goes on.
+            // An exception from DoWork is logged and ends only the current pass; the loop goes on.
             try
             {
                 await DoWork(stoppingToken);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Services.GetRequiredService<ILoggerFactory>().CreateLogger(OperationName).LogError(ex, OperationDescription + " failed");
             }
             finally
             {

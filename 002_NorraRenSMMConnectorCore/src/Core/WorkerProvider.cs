@@ -22,7 +22,8 @@ namespace NorraRen.SMM.Connector.Core.Core
             // For example, ...\abc\app.exe gives ServiceId "abc".
             var moduleFileName = Process.GetCurrentProcess().MainModule.FileName;
             var lastFolderName = Path.GetFileName(Path.GetDirectoryName(moduleFileName));
-            var worker = DbContextFactory.Create().ConnectorWorker
+            using var dbContext = DbContextFactory.Create();
+            var worker = dbContext.ConnectorWorker
                 .Where(o => o.ServiceId == lastFolderName)
                 .FirstOrDefault();
             // A null result is not kept, so a missing row is looked up again on the next call.

@@ -15,7 +15,7 @@ public class ConfigurationHelper
     {
         // SQLite creates the file but not its folder, so a fresh machine gets the Data folder here.
         Directory.CreateDirectory(ApplicationDirectories.GetDataFolder());
-        var _db = DbContextFactory.Create();
+        using var _db = DbContextFactory.Create();
         _db.Database.Migrate();
         var connectorParameters = _db.ConnectorParameters.FirstOrDefault();
         if (connectorParameters == null)

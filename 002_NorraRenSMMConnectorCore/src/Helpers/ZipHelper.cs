@@ -16,11 +16,17 @@ public static class ZipHelper
         Directory.CreateDirectory(tmpFolder);
         var tmpFile = "tmp.zip";
         var tmpFilePath = Path.Combine(tmpFolder, tmpFile);
-        File.WriteAllBytes(tmpFilePath, zipData);
-        using (var archive = ZipFile.OpenRead(tmpFilePath))
+        try
         {
-            archive.ExtractToDirectory(filePath, true);
+            File.WriteAllBytes(tmpFilePath, zipData);
+            using (var archive = ZipFile.OpenRead(tmpFilePath))
+            {
+                archive.ExtractToDirectory(filePath, true);
+            }
         }
-        Directory.Delete(tmpFolder, true);
+        finally
+        {
+            Directory.Delete(tmpFolder, true);
+        }
     }
 }

@@ -74,7 +74,7 @@ namespace NorraRen.SMM.Connector.Core.Hub;
         _connection.Reconnecting += (ex) =>
         {
 
-            _logger.LogInformation($"Reconnecting to Hub -> {ex.Message}");
+            _logger.LogInformation($"Reconnecting to Hub -> {ex?.Message}");
             return Task.CompletedTask;
         };
         _connection.Reconnected += (message) =>

@@ -39,7 +39,8 @@ public class ConnectorHubClient : IHostedService
 
         // Requires a ConnectorParameters row. With none, reading ApiUrl throws and the service
         // cannot be constructed.
-        var connectorParameters = _dbContextFactory.CreateDbContext().ConnectorParameters.FirstOrDefault();
+        using var dbContext = _dbContextFactory.CreateDbContext();
+        var connectorParameters = dbContext.ConnectorParameters.FirstOrDefault();
         var currentWorker = workerProvider.GetCurrentWorker();
 
         _connection = new HubConnectionBuilder()

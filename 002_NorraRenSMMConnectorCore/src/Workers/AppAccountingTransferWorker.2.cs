@@ -26,7 +26,7 @@ namespace NorraRen.SMM.Connector.Core.Workers
             var worker = provider.GetCurrentWorker();
             var _logger = Services.GetRequiredService<ILogger<AppAccountingTransferWorker>>();
 
-            var db = await Services.GetRequiredService<IDbContextFactory<ConnectorAppDbContext>>().CreateDbContextAsync(cancellationToken);
+            using var db = await Services.GetRequiredService<IDbContextFactory<ConnectorAppDbContext>>().CreateDbContextAsync(cancellationToken);
 
             var parameters = db.ConnectorParameters.FirstOrDefault();
 

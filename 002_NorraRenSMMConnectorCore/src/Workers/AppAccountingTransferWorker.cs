@@ -26,7 +26,7 @@ namespace NorraRen.SMM.Connector.Core.Workers
             var worker = workerProvider.GetCurrentWorker();
             var _logger = Services.GetRequiredService<ILogger<AppAccountingTransferWorker>>();
             var dbFactory = Services.GetRequiredService<IDbContextFactory<ConnectorAppDbContext>>();
-            var dbContext = await dbFactory.CreateDbContextAsync(cancellationToken);
+            using var dbContext = await dbFactory.CreateDbContextAsync(cancellationToken);
 
             var connectorParameter = dbContext.ConnectorParameters.FirstOrDefault();
             var accountingManager = Services.GetRequiredService<IAccountingApplicationManager>();

@@ -22,14 +22,14 @@ namespace NorraRen.SMM.Connector.Core.Workers
             var logger = Services.GetRequiredService<ILogger<AppActionWorker>>();
 
             // A fresh context is created each tick, so entity tracking never carries across runs.
-            var dbContext = await Services.GetRequiredService<IDbContextFactory<ConnectorAppDbContext>>().CreateDbContextAsync(cancellationToken);
+            using var dbContext = await Services.GetRequiredService<IDbContextFactory<ConnectorAppDbContext>>().CreateDbContextAsync(cancellationToken);
 
             // At most one due action is handled per two-second tick, and only actions of the
             // current worker count. No ordering is applied, so which due action is taken when
             // several are due is not fixed. Comparison uses local time, matching how
             // PlannedRunTime is written in the catch block.
             var action = dbContext.ConnectorAppAction.FirstOrDefault(o => o.ConnectorWorkerId == worker.Id && o.PlannedRunTime < DateTime.Now);
-            // With no due action the tick does nothing, and the context is simply dropped.
+            // With no due action the tick does nothing, and the context is disposed.
             if (action != null)
             {
                 try

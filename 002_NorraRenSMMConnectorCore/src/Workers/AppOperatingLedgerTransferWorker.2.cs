@@ -33,7 +33,7 @@ namespace NorraRen.SMM.Connector.Core.Workers
             ILogger<AppOperatingLedgerTransferWorker> _logger = Services.GetRequiredService<ILogger<AppOperatingLedgerTransferWorker>>();
 
             IDbContextFactory<ConnectorAppDbContext> connectorAppDbContextFactory = Services.GetRequiredService<IDbContextFactory<ConnectorAppDbContext>>();
-            ConnectorAppDbContext appDbContext = await connectorAppDbContextFactory.CreateDbContextAsync(cancellationToken);
+            using ConnectorAppDbContext appDbContext = await connectorAppDbContextFactory.CreateDbContextAsync(cancellationToken);
 
             var connectorParameter = appDbContext.ConnectorParameters.FirstOrDefault();
 

@@ -29,7 +29,7 @@ namespace NorraRen.SMM.Connector.Core.Workers
 
             ILogger<AppOperatingLedgerTransferWorker> _logger = Services.GetRequiredService<ILogger<AppOperatingLedgerTransferWorker>>();
             var contextFactory = Services.GetRequiredService<IDbContextFactory<ConnectorAppDbContext>>();
-            ConnectorAppDbContext connectorDbContext = await contextFactory.CreateDbContextAsync(cancellationToken);
+            using ConnectorAppDbContext connectorDbContext = await contextFactory.CreateDbContextAsync(cancellationToken);
             ConnectorParameters? connectorSettings = connectorDbContext.ConnectorParameters.FirstOrDefault();
 
 

@@ -34,7 +34,7 @@ namespace NorraRen.SMM.Connector.Core.Workers
 
             ILogger<AppTestWorker> _logger = Services.GetRequiredService<ILogger<AppTestWorker>>();
             var contextFactory = Services.GetRequiredService<IDbContextFactory<ConnectorAppDbContext>>();
-            ConnectorAppDbContext connectorDbContext = await contextFactory.CreateDbContextAsync(cancellationToken);
+            using ConnectorAppDbContext connectorDbContext = await contextFactory.CreateDbContextAsync(cancellationToken);
             IAccountingApplicationManager iAccountingApplicationManager = Services.GetRequiredService<IAccountingApplicationManager>();
             AlleNixApiClient iSmmApiClient = new AlleNixApiClient(true);
             iSmmApiClient.SetAccessToken(worker.AccessToken);
