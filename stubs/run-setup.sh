@@ -6,11 +6,11 @@ cd "$(dirname "$0")/.."
 URL=${URL:-http://127.0.0.1:5080/}
 PACKAGES=${PACKAGES:-/tmp/connector-packages}
 SETUP=${SETUP:-/tmp/connector-setup}
-for project in stubs/ConnectorApi stubs/ClientApp stubs/UpdaterApp 001_NorraRenSMMConnectorAppsSetupApp; do dotnet build -v q -nologo "$project" > /dev/null; done
+for project in stubs/ConnectorApi stubs/ClientApp stubs/UpdaterApp NorraRen.SMM.Connector.Apps.SetupApp; do dotnet build -v q -nologo "$project" > /dev/null; done
 rm -rf "$PACKAGES" "$SETUP" && mkdir -p "$PACKAGES/connector" "$PACKAGES/updater" "$SETUP"
 cp stubs/ClientApp/bin/Debug/net48/* "$PACKAGES/connector/"
 cp stubs/UpdaterApp/bin/Debug/net48/* "$PACKAGES/updater/"
-cp -r 001_NorraRenSMMConnectorAppsSetupApp/bin/Debug/net48/. "$SETUP/"
+cp -r NorraRen.SMM.Connector.Apps.SetupApp/bin/Debug/net48/. "$SETUP/"
 sed -i "s#https://api.connector.example/#$URL#; s#https://download.connector.example/#$URL#" "$SETUP/NorraRen.SMM.Connector.Apps.SetupApp.exe.config"
 dotnet stubs/ConnectorApi/bin/Debug/net10.0/ConnectorApi.dll --urls "${URL%/}" --data stubs/ConnectorApi/portal.json --packages "$PACKAGES" > /tmp/connector-api.log 2>&1 &
 trap 'kill $!' EXIT

@@ -25,7 +25,7 @@ public class SetupTests
     private static string RunSetup(string url, string tasks, string script)
     {
         var folder = Directory.CreateTempSubdirectory("setup").FullName;
-        CopyFolder(Path.Combine(Root, "001_NorraRenSMMConnectorAppsSetupApp/bin/Debug/net48"), folder);
+        CopyFolder(Path.Combine(Root, "NorraRen.SMM.Connector.Apps.SetupApp/bin/Debug/net48"), folder);
         var config = Path.Combine(folder, "NorraRen.SMM.Connector.Apps.SetupApp.exe.config");
         File.WriteAllText(config, File.ReadAllText(config).Replace("https://api.connector.example/", url).Replace("https://download.connector.example/", url));
         Directory.CreateDirectory(Path.GetDirectoryName(SetupLog)!);
