@@ -13,7 +13,7 @@ public static class LoggingProvider
             .MinimumLevel.Information()
             .MinimumLevel.Override("Microsoft", Serilog.Events.LogEventLevel.Error)
             .Enrich.FromLogContext()
-            .WriteTo.File(Path.Combine(ApplicationDirectories.GetLogFolder(), $"{appName}.txt"), Serilog.Events.LogEventLevel.Verbose, "{Timestamp:yyyy-MM-dd HH:mm:ss.fff zzz} [{Level:u3}] {Message:lj}{NewLine}{Exception}", null, 20 * 1024 * 1024, null, false, false, null, RollingInterval.Infinite, true, 10)
+            .WriteTo.File(Path.Combine(ApplicationDirectories.GetLogFolder(), $"{appName}.txt"), outputTemplate: "{Timestamp:yyyy-MM-dd HH:mm:ss.fff zzz} [{Level:u3}] {Message:lj}{NewLine}{Exception}", fileSizeLimitBytes: 20 * 1024 * 1024, rollOnFileSizeLimit: true, retainedFileCountLimit: 10)
             .WriteTo.Sink(new RemoteLogBufferSink())
            .CreateLogger();
     }
