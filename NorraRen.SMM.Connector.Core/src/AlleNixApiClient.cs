@@ -330,16 +330,13 @@ public class AlleNixApiClient
     {
         // The client type is sent as its numeric enum value, not its name.
         var request = new RestRequest("downloadClient?ClientType=" + applicationType.ToString("d"), Method.Get);
-        var restResponse = downloaderClient.DownloadData(request);
-
-        return restResponse;
+        return downloaderClient.DownloadData(request);
     }
 
     public byte[] DownloadConnector()
     {
         var request = new RestRequest("downloadConnector", Method.Get);
-        var restResponse = downloaderClient.DownloadData(request);
-        return restResponse;
+        return downloaderClient.DownloadData(request);
     }
 
     public ConnectorApiResult<ConnectorMigrationInfoModel> GetMigrationInfo(
@@ -386,8 +383,7 @@ public class AlleNixApiClient
     public byte[] DownloadUpdater()
     {
         var request = new RestRequest("downloadUpdater", Method.Get);
-        var restResponse = downloaderClient.DownloadData(request);
-        return restResponse;
+        return downloaderClient.DownloadData(request);
     }
 
     public ConnectorApiResult<string> SendNotification(ConnectorNotificationRequestModel notificationRequestModel)

@@ -12,6 +12,6 @@ public class ConnectorActionManager
     /// </summary>
     public static TData Create<TData>(string data)
     {
-        return (TData)JsonConvert.DeserializeObject(data, typeof(TData));
+        return JsonConvert.DeserializeObject<TData>(data);
     }
 }

@@ -13,7 +13,6 @@ public class DbContextFactory
     {
         var optionsBuilder = new DbContextOptionsBuilder<ConnectorAppDbContext>();
         optionsBuilder.UseSqlite("Data Source=" + ApplicationDirectories.GetDatabasePath());
-        var ctx = new ConnectorAppDbContext(optionsBuilder.Options);
-        return ctx;
+        return new ConnectorAppDbContext(optionsBuilder.Options);
     }
 }
