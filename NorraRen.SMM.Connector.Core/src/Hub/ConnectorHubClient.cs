@@ -95,19 +95,19 @@ public class ConnectorHubClient : IHostedService
         // acknowledged.
         _connection.On<string, string, int>(
             "Run",
-            (o, p, t) =>
+            (action, parameters, actionId) =>
             {
                 // Mesaj işleme zincirini (PollingService gibi) SignalR receive döngüsünden koparıyoruz.
                 Task.Run(() =>
                 {
                     try
                     {
-                        _logger.LogInformation($"Message from Hub -> Run Action= {o} Parameters={p}, Id={t}");
+                        _logger.LogInformation($"Message from Hub -> Run Action= {action} Parameters={parameters}, Id={actionId}");
                         var allenixapi = new AlleNixApiClient(true);
                         allenixapi.SetAccessToken(currentWorker.AccessToken);
                         // The action is stored only when the acknowledgement returns "ok". Any
                         // other reply drops the message without a log entry.
-                        var setActionReceived = allenixapi.SetActionReceived(t);
+                        var setActionReceived = allenixapi.SetActionReceived(actionId);
                         if (setActionReceived.IsSuccess && setActionReceived.Data == "ok")
                         {
                             using var _db = _dbContextFactory.CreateDbContext();
@@ -115,8 +115,8 @@ public class ConnectorHubClient : IHostedService
                             _db.ConnectorAppAction.Add(new ConnectorAppAction()
                             {
                                 ConnectorWorkerId = currentWorker.Id,
-                                Action = o,
-                                Arguments = p,
+                                Action = action,
+                                Arguments = parameters,
                                 PlannedRunTime = DateTime.Now,
                                 RunCount = 0,
                             });

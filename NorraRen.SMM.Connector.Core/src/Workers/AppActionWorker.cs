@@ -227,9 +227,6 @@ namespace NorraRen.SMM.Connector.Core.Workers
                     {
                         var args = ConnectorActionManager.Create<ConnectorActionAccountingSyncDocuments>(action.Arguments);
 
-                        _ = args.UserAccountingCompanyId;
-                        _ = args.CompanyName;
-
                         // Sync covers one calendar month, given as a half-open range from the
                         // first of the month to the first of the next. For example, year 2024 and
                         // month 12 give the 1st of December up to the 1st of January 2025. A month
@@ -262,9 +259,6 @@ namespace NorraRen.SMM.Connector.Core.Workers
                     {
                         var args = ConnectorActionManager.Create<ConnectorActionOperatingLedgerSyncDocuments>(action.Arguments);
 
-                        _ = args.UserAccountingCompanyId;
-                        _ = args.CompanyName;
-
                         // This builds the same one-month window as the accounting sync. An invalid
                         // year or month throws and goes through retry.
                         var startDate = new DateTime(args.AccountingYear, args.Month, 1);
@@ -293,13 +287,6 @@ namespace NorraRen.SMM.Connector.Core.Workers
                     {
                         var args = ConnectorActionManager.Create<ConnectorActionAccountingCreateCurrentInAccountingPlan>(action.Arguments);
 
-                        _ = args.UserAccountingCompanyId;
-                        _ = args.CompanyName;
-                        _ = args.AccountingYear;
-                        _ = args.AccountCode;
-                        _ = args.CurrentTcVkn;
-                        _ = args.CurrentNameAlias;
-
                         // The ledger account is created locally before company data is read, so
                         // the data sent to the service already includes it. If the upload fails,
                         // the account remains and the retry creates it again.
@@ -321,17 +308,17 @@ namespace NorraRen.SMM.Connector.Core.Workers
                     {
                         var args = ConnectorActionManager.Create<ConnectorActionAccountingCreateAccounts>(action.Arguments);
 
-                        var r2 = apiClient.GetAccountingAccountsToCreate(args.UserAccountingCompanyId);
-                        if (!r2.IsSuccess)
+                        var accountsToCreate = apiClient.GetAccountingAccountsToCreate(args.UserAccountingCompanyId);
+                        if (!accountsToCreate.IsSuccess)
                         {
-                            throw new Exception("Operation failed -> " + r2.ErrorMessage);
+                            throw new Exception("Operation failed -> " + accountsToCreate.ErrorMessage);
                         }
 
                         // Accounts are created one by one. A failure partway leaves the earlier
                         // ones in place and the whole list is processed again on retry.
-                        foreach (var m in r2.Data!)
+                        foreach (var account in accountsToCreate.Data!)
                         {
-                            accountingAppManager.CreateAccount(args, m);
+                            accountingAppManager.CreateAccount(args, account);
                         }
 
                         // Company data is re-read only after all accounts exist, so the service
