@@ -22,9 +22,7 @@ public static class TaskSchedulerHelper
             td.Principal.LogonType = TaskLogonType.InteractiveToken;
             td.Principal.RunLevel = TaskRunLevel.Highest;
 
-            var appPath = Path.Combine(
-                ApplicationDirectories.GetConnectorFolder(),
-                "NorraRen.SMM.Connector.Apps.ClientApp.exe");
+            var appPath = ApplicationDirectories.GetConnectorPath();
 
             td.Actions.Add(new ExecAction(appPath, null, null));
 

@@ -46,9 +46,7 @@ public class VersionHelper
 
     public static string GetClientApplicationVersion()
     {
-        string clientApplicationPath = Path.Combine(
-            ApplicationDirectories.GetConnectorFolder(),
-            "NorraRen.SMM.Connector.Apps.ClientApp.exe");
+        string clientApplicationPath = ApplicationDirectories.GetConnectorPath();
 
         var version = "0.0.0.0";
         if (File.Exists(clientApplicationPath))
